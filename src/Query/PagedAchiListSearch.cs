@@ -1,0 +1,32 @@
+using NHibernate;
+using DALDAVAN.Models;
+using DALDAVAN.Services.Query.Lambdas;
+
+namespace DALDAVAN.Services.Query
+{
+    public class PagedAchiListSearch : PagedQueryOverBase<Achievement>
+    {
+        private string ordercol;
+        private SortColumn sort;
+
+        /// <summary>
+        /// Name reads and writes the ordercol field; no value, null included, is checked or
+        /// rejected here.
+        /// </summary>
+        public string Name
+        {
+            get { return ordercol; }
+            set { ordercol = value; }
+        }
+
+        public SortColumn Sort
+        {
+            get { return sort; }
+            set { sort = value; }
+        }
+        public PagedAchiListSearch(ISession session) : base(session)
+        {
+
+        }
+    }
+}
