@@ -28,5 +28,10 @@ namespace DALDAVAN.Services.Query
         {
 
         }
+
+        protected override IQueryOver<Achievement, Achievement> Filter(IQueryOver<Achievement, Achievement> query)
+        {
+            return query.NameContains(a => a.Name, Name).SortBy(Sort, a => a.Name, a => a.CreatedDate);
+        }
     }
 }

@@ -32,5 +32,10 @@ namespace DALDAVAN.Services.Query
             get { return this._hasRead; }
             set { this._hasRead = value; }
         }
+
+        protected override IQueryOver<MessageReceived, MessageReceived> Filter(IQueryOver<MessageReceived, MessageReceived> query)
+        {
+            return query.Where(m => m.ToName == To && m.HasRead == HasRead).OrderBy(m => m.Date).Desc;
+        }
     }
 }

@@ -18,5 +18,10 @@ namespace DALDAVAN.Services.Query
         }
 
         public string From { get; set; }
+
+        protected override IQueryOver<MessageSent, MessageSent> Filter(IQueryOver<MessageSent, MessageSent> query)
+        {
+            return query.Where(m => m.FromName == From).OrderBy(m => m.Date).Desc;
+        }
     }
 }

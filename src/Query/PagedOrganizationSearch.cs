@@ -21,5 +21,10 @@ namespace DALDAVAN.Services.Query
             get { return _key; }
             set { _key = value; }
         }
+
+        protected override IQueryOver<Organization, Organization> Filter(IQueryOver<Organization, Organization> query)
+        {
+            return query.NameContains(o => o.Name, Key).OrderBy(o => o.Name).Asc;
+        }
     }
 }

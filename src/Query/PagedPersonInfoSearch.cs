@@ -22,5 +22,10 @@ namespace DALDAVAN.Services.Query
             get { return _key; }
             set { _key = value; }
         }
+
+        protected override IQueryOver<PersonInfo, PersonInfo> Filter(IQueryOver<PersonInfo, PersonInfo> query)
+        {
+            return query.NameContains(p => p.Name, Key).OrderBy(p => p.Name).Asc;
+        }
     }
 }

@@ -19,5 +19,10 @@ namespace DALDAVAN.Services.Query
         }
 
         public Guid ProjectId { get; set; }
+
+        protected override IQueryOver<PictureInfo, PictureInfo> Filter(IQueryOver<PictureInfo, PictureInfo> query)
+        {
+            return query.Where(p => p.ProjectId == ProjectId);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using NHibernate;
 using NHibernate.Criterion;
 using DALDAVAN.Models;
+using DALDAVAN.Services.Query.Lambdas;
 
 namespace DALDAVAN.Services.Query
 {
@@ -31,6 +32,11 @@ namespace DALDAVAN.Services.Query
         {
             get { return this.m_sort; }
             set { this.m_sort = value; }
+        }
+
+        protected override IQueryOver<ProjectBrief, ProjectBrief> Filter(IQueryOver<ProjectBrief, ProjectBrief> query)
+        {
+            return query.NameContains(p => p.Name, Name).SortBy(Sort, p => p.Name, p => p.CreatedDate);
         }
     }
 }

@@ -28,5 +28,10 @@ namespace DALDAVAN.Services.Query
             get { return this._projectId; }
             set { this._projectId = value; }
         }
+
+        protected override IQueryOver<ConferenceReportInfo, ConferenceReportInfo> Filter(IQueryOver<ConferenceReportInfo, ConferenceReportInfo> query)
+        {
+            return query.Where(r => r.ProjectId == ProjectId);
+        }
     }
 }
