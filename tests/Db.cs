@@ -2,6 +2,8 @@ namespace DALDAVAN.Tests
 {
     using System;
     using DALDAVAN.Example;
+    using DALDAVAN.Models;
+    using DALDAVAN.Services;
     using NHibernate;
     using Xunit;
 
@@ -29,6 +31,18 @@ namespace DALDAVAN.Tests
         public void Run(Action<ISession> work)
         {
             Run(s => { work(s); return 0; });
+        }
+
+        public static string NewName()
+        {
+            return "u" + Guid.NewGuid().ToString("N").Substring(0, 12);
+        }
+
+        public static User SaveUser(ISession session, string name)
+        {
+            var user = UserBuilder.Build(name);
+            session.Save(user);
+            return user;
         }
     }
 
