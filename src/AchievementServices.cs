@@ -103,6 +103,17 @@ namespace DALDAVAN.Services
 
         public void Update(Achievement achieve)
         {
+            // The caller's values are copied onto the stored achievement, whose awards stay linked.
+            var model = Session.Get<Achievement>(achieve.Id);
+            if (model != null)
+            {
+                model.Name = achieve.Name;
+                model.MissionOrigin = achieve.MissionOrigin;
+                model.PrimaryCompletePerson = achieve.PrimaryCompletePerson;
+                model.PrimaryCompleteOrganization = achieve.PrimaryCompleteOrganization;
+                model.CreatedDate = achieve.CreatedDate;
+                Session.Update(model);
+            }
         }
     }
 }

@@ -37,7 +37,7 @@ namespace DALDAVAN.Services
             var org = Session.Get<Organization>(o.Id);
             Session.Delete(org);
             Session.Flush();
-            Session.Save(o);
+            Session.Save(o, o.Id);
         }
     }
 }
