@@ -1,6 +1,5 @@
 namespace DALDAVAN.Services
 {
-    using DALDAVAN.Models;
     using NHibernate;
 
     /// <summary>
@@ -21,16 +20,5 @@ namespace DALDAVAN.Services
     public abstract class DocServicesBase<TInfo, TFile> where TInfo : class where TFile : class
     {
         public ISession Session { get; set; }
-    }
-
-    public static class ConfigManager
-    {
-        public static class MembershipConfig
-        {
-            /// <summary>
-            /// The format new passwords are stored in; hashed with SHA1 unless the caller sets another.
-            /// </summary>
-            public static PasswordFormat PassworFormat { get; set; } = PasswordFormat.SHA1;
-        }
     }
 }
