@@ -26,8 +26,8 @@ namespace DALDAVAN.Services
                 model.AwardType = award.AwardType;
                 model.AwardLevel = award.AwardLevel;
                 model.Year = award.Year;
+                Session.Update(model);
             }
-            Session.Update(model);
         }
 
         public override object[] List(int first, int pageSize, out int? totalRecords, string key)

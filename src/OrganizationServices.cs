@@ -34,10 +34,12 @@ namespace DALDAVAN.Services
 
         public override void Update(Organization o)
         {
+            // The caller's fields are merged onto the stored organization, which keeps its row.
             var org = Session.Get<Organization>(o.Id);
-            Session.Delete(org);
-            Session.Flush();
-            Session.Save(o, o.Id);
+            if (org != null)
+            {
+                Session.Merge(o);
+            }
         }
     }
 }
