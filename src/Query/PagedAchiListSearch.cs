@@ -6,17 +6,17 @@ namespace DALDAVAN.Services.Query
 {
     public class PagedAchiListSearch : PagedQueryOverBase<Achievement>
     {
-        private string ordercol;
+        private string name;
         private SortColumn sort;
 
         /// <summary>
-        /// Name reads and writes the ordercol field; no value, null included, is checked or
+        /// Name reads and writes the name field; no value, null included, is checked or
         /// rejected here.
         /// </summary>
         public string Name
         {
-            get { return ordercol; }
-            set { ordercol = value; }
+            get { return name; }
+            set { name = value; }
         }
 
         public SortColumn Sort
