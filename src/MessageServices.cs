@@ -34,8 +34,6 @@ namespace DALDAVAN.Services
                 throw new ArgumentException("projectid is 0");
 
             var project = Session.Get<Project>(projectid);
-            var user = project.Administrator;
-           
 
             var sb = new StringBuilder();
             sb.Append("您已经被从项目");

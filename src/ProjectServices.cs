@@ -39,9 +39,8 @@ namespace DALDAVAN.Services
         public string GetAdminName(Guid projectId)
         {
             // Returns null when no project has this id.
-            var p = Session.Query<Project>().Where(p1 => p1.Id == projectId).
+            return Session.Query<Project>().Where(p1 => p1.Id == projectId).
                 Select(p1 => p1.Administrator.UserName).SingleOrDefault();
-            return p;
         }
 
         public List<User> GetMembers(Guid projectId)
