@@ -149,8 +149,8 @@ namespace DALDAVAN.Services
             _messageSent.Content = _content;
             _messageReceived.Content = _content;
 
-            _messageSent.Date = System.DateTime.Now;
-            _messageReceived.Date = System.DateTime.Now;
+            _messageSent.Date = DateTime.Now;
+            _messageReceived.Date = DateTime.Now;
 
             Session.Save(_messageReceived);
             Session.Save(_messageSent);

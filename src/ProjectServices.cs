@@ -12,7 +12,7 @@ namespace DALDAVAN.Services
     using NHibernate.Linq;
     public class ProjectServices : IProjectServices, IHasSession
     {
-        public NHibernate.ISession Session { get; set; }
+        public ISession Session { get; set; }
 
         public bool IsUserInProject(string UserName , Guid projectid)
         {

@@ -37,7 +37,7 @@ namespace DALDAVAN.Services
             return result.Skip(start).Take(pageSize);
         }
 
-        public IEnumerable<DALDAVAN.Models.ConferenceReportInfo> ReportSearch(Guid projectId, int start, int pageSize, out int? totalRecords, string key)
+        public IEnumerable<ConferenceReportInfo> ReportSearch(Guid projectId, int start, int pageSize, out int? totalRecords, string key)
         {
             // Same pattern as ProDocSearch, over conference report tables instead.
             string sql = "SELECT docinfo.* FROM ConferenceReportInfo docinfo INNER JOIN ConferenceReportFile docfile ON docinfo.FileId = docfile.Id WHERE docfile.ProjectId = :projectId AND Contains(docfile.Doc, :key)";
